@@ -150,6 +150,7 @@ namespace Lifted
                 if (BeamCue == null)
                 {
                     BeamCue = GameEngine.SoundBank.GetCue("Beam");
+                    BeamCue.Play();
                 }
                 // The counter runs 5 down to 1 while the beam is on; particles are emitted only on
                 // the frame it is 5, so once every five frames.

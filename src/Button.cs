@@ -4,7 +4,7 @@ using Box2DX.Collision;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
-using Enumerations;
+using static Lifted.Enumerations;
 
 namespace Lifted
 {

@@ -2,7 +2,7 @@ using System;
 using Box2DX.Dynamics;
 using Box2DX.Collision;
 using Box2DX.Common;
-using Enumerations;
+using static Lifted.Enumerations;
 
 namespace Lifted
 {

@@ -203,7 +203,7 @@ namespace Lifted
             }
 
             // Send the currrent state back to the main Game engine.
-            if (gameEngine.GameState == Enumerations.GameState.MENU)
+            if (gameEngine.GameState == Enumerations.GameState.INTRO)
             {
                 Enumerations.MenuState selection = MenuMouseSelection();
                 if (mouse.LeftButton == ButtonState.Pressed)

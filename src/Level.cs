@@ -141,7 +141,7 @@ namespace Lifted
         }
 
         // This adds objects from reading the level files.
-        public void AddObject(string supertype, string type, Vec2 position, bool lift, bool penetrable, float angle)
+        public void AddObject(string supertype, string type, Vec2 position, bool penetrable, bool lift, float angle)
         {
             // Level files give angles in degrees; Box2D wants radians, so 90 becomes about 1.5708.
             angle *= (float)System.Math.PI / 180;
