@@ -1,0 +1,183 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using Microsoft.Xna.Framework;
+using Xunit;
+
+namespace Lifted.Tests
+{
+    /// <summary>
+    /// Runs the real game, GameEngine.Instance as Program.Main starts it, on a thread of its own
+    /// on the Xvfb display. Tests run code on that thread between frames and drive the display's
+    /// keyboard and mouse with xdotool.
+    /// </summary>
+    public class GameFixture : IDisposable
+    {
+        private readonly BlockingCollection<Action> actions = new BlockingCollection<Action>();
+        private readonly Thread thread;
+        private readonly string window;
+        public int Frame;
+
+        public GameFixture()
+        {
+            // The README starts the game in its output folder, where Levels\ and the save file are.
+            Directory.SetCurrentDirectory(AppContext.BaseDirectory);
+            thread = new Thread(() =>
+            {
+                GameEngine.Instance.Components.Add(new Pump(this));
+                GameEngine.Instance.Run();
+            });
+            thread.Start();
+            Frames(3);
+            window = Run("xdotool", "search --sync --pid " + Environment.ProcessId).Split('\n')[0];
+        }
+
+        private class Pump : GameComponent
+        {
+            private readonly GameFixture fixture;
+
+            public Pump(GameFixture fixture) : base(GameEngine.Instance)
+            {
+                this.fixture = fixture;
+            }
+
+            public override void Update(GameTime gameTime)
+            {
+                fixture.Frame++;
+                while (fixture.actions.TryTake(out Action action))
+                {
+                    action();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Runs f on the game thread after the game's next Update and returns what it gives.
+        /// </summary>
+        public T Do<T>(Func<T> f)
+        {
+            T result = default(T);
+            Exception error = null;
+            ManualResetEventSlim done = new ManualResetEventSlim();
+            actions.Add(() =>
+            {
+                try { result = f(); }
+                catch (Exception e) { error = e; }
+                done.Set();
+            });
+            Assert.True(done.Wait(TimeSpan.FromSeconds(120)), "the game stopped running");
+            if (error != null)
+            {
+                throw new Exception("on the game thread: " + error.Message, error);
+            }
+            return result;
+        }
+
+        public void Do(Action a)
+        {
+            Do(() => { a(); return 0; });
+        }
+
+        public void Frames(int n)
+        {
+            int end = Do(() => Frame) + n;
+            while (Do(() => Frame) < end) { }
+        }
+
+        public void Key(string key, int frames = 4)
+        {
+            Run("xdotool", "windowfocus --sync " + window + " keydown " + key);
+            Frames(frames);
+            Run("xdotool", "keyup " + key);
+            Frames(4);
+        }
+
+        /// <summary>
+        /// Moves the pointer to (x, y) in the game window, then presses or lets go of buttons. The
+        /// game sees where the pointer is only when a button changes.
+        /// </summary>
+        public void Mouse(float x, float y, string buttons)
+        {
+            Run("xdotool", "mousemove --window " + window + " " + (int)x + " " + (int)y + " " + buttons);
+        }
+
+        public void Click(float x, float y)
+        {
+            Mouse(x, y, "mousedown 1");
+            Frames(3);
+            Mouse(x, y, "mouseup 1");
+            Frames(3);
+        }
+
+        public static string Run(string file, string arguments)
+        {
+            Process p = Process.Start(new ProcessStartInfo(file, arguments) { RedirectStandardOutput = true });
+            string output = p.StandardOutput.ReadToEnd();
+            p.WaitForExit();
+            return output.Trim();
+        }
+
+        public static GameEngine Engine
+        {
+            get { return GameEngine.Instance; }
+        }
+
+        public static Level TheLevel
+        {
+            get { return Get<Level>(Engine, "currentLevel"); }
+        }
+
+        public static Man TheMan
+        {
+            get { return Get<Man>(TheLevel, "man"); }
+        }
+
+        public static List<GameObject> Objects(string name)
+        {
+            return Get<List<GameObject>>(TheLevel, "objectList").FindAll(o => o.ToString() == name);
+        }
+
+        /// <summary>
+        /// Starts level n the way the level select does.
+        /// </summary>
+        public void Play(int n)
+        {
+            Do(() =>
+            {
+                Set(Engine, "currentLevelInt", n);
+                Engine.ChangeState(Enumerations.GameState.PLAYING);
+            });
+        }
+
+        public static T Get<T>(object o, string name)
+        {
+            return (T)Field(o.GetType(), name).GetValue(o);
+        }
+
+        public static void Set(object o, string name, object value)
+        {
+            Field(o.GetType(), name).SetValue(o, value);
+        }
+
+        private static FieldInfo Field(Type t, string name)
+        {
+            FieldInfo f = t.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static);
+            return f ?? Field(t.BaseType, name);
+        }
+
+        public void Dispose()
+        {
+            Do(() => Engine.Exit());
+            thread.Join(TimeSpan.FromSeconds(10));
+        }
+    }
+
+    [CollectionDefinition("Game")]
+    public class GameCollection : ICollectionFixture<GameFixture>
+    {
+    }
+}

@@ -1,0 +1,158 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using Xunit;
+using static Lifted.Enumerations;
+using static Lifted.Tests.GameFixture;
+
+namespace Lifted.Tests
+{
+    /// <summary>
+    /// The title screen, the options screen, the level select and quitting, driven by the real
+    /// keyboard and mouse.
+    /// </summary>
+    [Collection("Game")]
+    public class MenuTests
+    {
+        private readonly GameFixture game;
+
+        public MenuTests(GameFixture game)
+        {
+            this.game = game;
+            game.Do(() => Engine.ChangeState(GameState.INTRO));
+        }
+
+        private MenuState Menu()
+        {
+            return game.Do(() => Engine.MenuState);
+        }
+
+        private GameState State()
+        {
+            return game.Do(() => Engine.GameState);
+        }
+
+        [Fact]
+        public void StartsOnTheTitleScreenWithTheMenuMusic()
+        {
+            game.Do(() =>
+            {
+                Assert.Equal(GameState.INTRO, Engine.GameState);
+                Assert.Equal(1000, Engine.GraphicsDevice.PresentationParameters.BackBufferWidth);
+                Assert.Equal(700, Engine.GraphicsDevice.PresentationParameters.BackBufferHeight);
+                Assert.Equal("MenuScreen", GameEngine.MusicCue.Name);
+                Assert.True(GameEngine.MusicCue.IsPlaying);
+            });
+        }
+
+        [Fact]
+        public void ArrowKeysMoveTheHighlightRoundTheMenuAndEnterOnStartPlaysTutorialOne()
+        {
+            while (Menu() != MenuState.START)
+            {
+                game.Key("Up");
+            }
+            game.Key("Up");
+            Assert.Equal(MenuState.EXIT, Menu());
+            game.Key("Down");
+            Assert.Equal(MenuState.START, Menu());
+            game.Key("Down");
+            game.Key("Down");
+            Assert.Equal(MenuState.OPTIONS, Menu());
+            game.Key("Up");
+            game.Key("Up");
+            game.Key("Return");
+            Assert.Equal(GameState.PLAYING, State());
+            Assert.Equal(1, game.Do(() => Get<int>(Engine, "currentLevelInt")));
+            Assert.Equal("LevelPlay", GameEngine.MusicCue.Name);
+        }
+
+        [Fact]
+        public void PressingOverAHotspotHighlightsItReleasingOpensOptionsWhichReturnsToTheTitle()
+        {
+            game.Mouse(700, 440, "mousedown 1");
+            game.Frames(3);
+            Assert.Equal(MenuState.OPTIONS, Menu());
+            Assert.Equal(GameState.INTRO, State());
+            game.Mouse(700, 440, "mouseup 1");
+            game.Frames(15);
+            Assert.Equal(GameState.OPTIONS, State());
+            game.Frames(10);
+            Assert.Equal(GameState.INTRO, State());
+        }
+
+        [Fact]
+        public void QGoesBackToTheTitleFromALevel()
+        {
+            game.Play(2);
+            game.Key("q");
+            Assert.Equal(GameState.INTRO, State());
+            Assert.Equal("MenuScreen", GameEngine.MusicCue.Name);
+        }
+
+        [Fact]
+        public void LoadWithNoSaveFileOpensTheTutorialsAndTheFirstLevelOnly()
+        {
+            File.Delete(@"Content\SaveFile.xml");
+            while (Menu() != MenuState.LOAD)
+            {
+                game.Key("Down");
+            }
+            game.Key("Return");
+            Assert.Equal(GameState.LEVEL_SELECT, State());
+            Assert.Equal(6, game.Do(() => Get<int>(Engine, "maxLevelBeaten")));
+
+            // The box of level 8 (the second regular level) is locked; T2 is open.
+            game.Click(Constants.LEVEL_SELECT_XS[7], Constants.LEVEL_SELECT_YS[7]);
+            Assert.Equal(GameState.LEVEL_SELECT, State());
+            game.Click(Constants.LEVEL_SELECT_XS[1], Constants.LEVEL_SELECT_YS[1]);
+            Assert.Equal(GameState.PLAYING, State());
+            Assert.Equal(2, game.Do(() => Get<int>(Engine, "currentLevelInt")));
+        }
+
+        [Fact]
+        public void SavedProgressLoadsBackAndABrokenSaveFileLeavesTheFirstLevelOpen()
+        {
+            game.Do(() =>
+            {
+                Set(Engine, "maxLevelBeaten", 12);
+                Get<System.Collections.Generic.List<float>>(Engine, "scores")[3] = 512.5f;
+                Engine.SaveGame();
+                Set(Engine, "maxLevelBeaten", 6);
+                Get<System.Collections.Generic.List<float>>(Engine, "scores")[3] = 0;
+                Engine.LoadGame();
+                Assert.Equal(12, Get<int>(Engine, "maxLevelBeaten"));
+                Assert.Equal(512.5f, Get<System.Collections.Generic.List<float>>(Engine, "scores")[3]);
+
+                File.WriteAllText(@"Content\SaveFile.xml", "<SAVE><MAXLEVEL>twelve</MAXLEVEL></SAVE>");
+                Engine.LoadGame();
+                Assert.Equal(6, Get<int>(Engine, "maxLevelBeaten"));
+            });
+        }
+
+        /// <summary>
+        /// The game as the README starts it, in a process of its own: a 1000x700 window showing
+        /// the title screen, closed by Esc, and by EXIT on the menu.
+        /// </summary>
+        [Theory]
+        [InlineData("Escape")]
+        [InlineData("Up Return")]
+        public void StartsInAWindowOfItsOwnAndQuits(string keys)
+        {
+            Process p = Process.Start(new ProcessStartInfo("dotnet", "Lifted.dll") { WorkingDirectory = AppContext.BaseDirectory });
+            string w = Run("xdotool", "search --sync --pid " + p.Id).Split('\n')[0];
+            Assert.Contains("Geometry: 1000x700", Run("xdotool", "getwindowgeometry " + w));
+            // Waits for the title screen (the START picture) to be drawn.
+            for (int i = 0; i < 100 && !Run("import", "-window " + w + " -crop 1x1+500+300 txt:-").Contains("#3B5B8C"); i++)
+            {
+                Thread.Sleep(100);
+            }
+            foreach (string key in keys.Split(' '))
+            {
+                Run("xdotool", "windowfocus --sync " + w + " keydown " + key + " sleep 0.2 keyup " + key + " sleep 0.2");
+            }
+            Assert.True(p.WaitForExit(20000));
+        }
+    }
+}
