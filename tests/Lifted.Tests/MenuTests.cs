@@ -144,8 +144,10 @@ namespace Lifted.Tests
             string w = Run("xdotool", "search --sync --pid " + p.Id).Split('\n')[0];
             Assert.Contains("Geometry: 1000x700", Run("xdotool", "getwindowgeometry " + w));
             // Waits for the title screen (the START picture) to be drawn.
-            for (int i = 0; i < 100 && !Run("import", "-window " + w + " -crop 1x1+500+300 txt:-").Contains("#3B5B8C"); i++)
+            int tries = 0;
+            while (!Run("import", "-window " + w + " -crop 1x1+500+300 -depth 8 txt:-").Contains("srgb(59,91,140)"))
             {
+                Assert.True(++tries < 200, "no title screen");
                 Thread.Sleep(100);
             }
             foreach (string key in keys.Split(' '))
