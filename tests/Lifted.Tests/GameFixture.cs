@@ -22,6 +22,13 @@ namespace Lifted.Tests
         private readonly string window;
         public int Frame;
 
+        /// <summary>
+        /// What the game showed and played on its own first frames, before any test ran: its state
+        /// and the name of the music cue then playing.
+        /// </summary>
+        public Enumerations.GameState FirstState;
+        public string FirstMusic;
+
         public GameFixture()
         {
             // The README starts the game in its output folder, where Levels\ and the save file are.
@@ -33,6 +40,11 @@ namespace Lifted.Tests
             });
             thread.Start();
             Frames(3);
+            Do(() =>
+            {
+                FirstState = Engine.GameState;
+                FirstMusic = GameEngine.MusicCue.IsPlaying ? GameEngine.MusicCue.Name : null;
+            });
             window = Run("xdotool", "search --sync --pid " + Environment.ProcessId).Split('\n')[0];
         }
 

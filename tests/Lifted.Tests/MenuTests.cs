@@ -36,13 +36,12 @@ namespace Lifted.Tests
         [Fact]
         public void StartsOnTheTitleScreenWithTheMenuMusic()
         {
+            Assert.Equal(GameState.INTRO, game.FirstState);
+            Assert.Equal("MenuScreen", game.FirstMusic);
             game.Do(() =>
             {
-                Assert.Equal(GameState.INTRO, Engine.GameState);
                 Assert.Equal(1000, Engine.GraphicsDevice.PresentationParameters.BackBufferWidth);
                 Assert.Equal(700, Engine.GraphicsDevice.PresentationParameters.BackBufferHeight);
-                Assert.Equal("MenuScreen", GameEngine.MusicCue.Name);
-                Assert.True(GameEngine.MusicCue.IsPlaying);
             });
         }
 
@@ -103,9 +102,13 @@ namespace Lifted.Tests
             Assert.Equal(GameState.LEVEL_SELECT, State());
             Assert.Equal(6, game.Do(() => Get<int>(Engine, "maxLevelBeaten")));
 
-            // The box of level 8 (the second regular level) is locked; T2 is open.
+            // The box of level 8 (the second regular level) is locked; level 7 (shown as 1) and T2 are open.
             game.Click(Constants.LEVEL_SELECT_XS[7], Constants.LEVEL_SELECT_YS[7]);
             Assert.Equal(GameState.LEVEL_SELECT, State());
+            game.Click(Constants.LEVEL_SELECT_XS[6], Constants.LEVEL_SELECT_YS[6]);
+            Assert.Equal(GameState.PLAYING, State());
+            Assert.Equal(7, game.Do(() => Get<int>(Engine, "currentLevelInt")));
+            game.Do(() => Engine.ChangeState(GameState.LEVEL_SELECT));
             game.Click(Constants.LEVEL_SELECT_XS[1], Constants.LEVEL_SELECT_YS[1]);
             Assert.Equal(GameState.PLAYING, State());
             Assert.Equal(2, game.Do(() => Get<int>(Engine, "currentLevelInt")));
@@ -141,20 +144,30 @@ namespace Lifted.Tests
         public void StartsInAWindowOfItsOwnAndQuits(string keys)
         {
             Process p = Process.Start(new ProcessStartInfo("dotnet", "Lifted.dll") { WorkingDirectory = AppContext.BaseDirectory });
-            string w = Run("xdotool", "search --sync --pid " + p.Id).Split('\n')[0];
-            Assert.Contains("Geometry: 1000x700", Run("xdotool", "getwindowgeometry " + w));
-            // Waits for the title screen (the START picture) to be drawn.
-            int tries = 0;
-            while (!Run("import", "-window " + w + " -crop 1x1+500+300 -depth 8 txt:-").Contains("srgb(59,91,140)"))
+            try
             {
-                Assert.True(++tries < 200, "no title screen");
-                Thread.Sleep(100);
+                string w = Run("xdotool", "search --sync --pid " + p.Id).Split('\n')[0];
+                // Waits for the title screen (the START picture) to be drawn.
+                int tries = 0;
+                while (!Run("import", "-window " + w + " -crop 1x1+500+300 -depth 8 txt:-").Contains("srgb(59,91,140)"))
+                {
+                    Assert.True(++tries < 200, "no title screen");
+                    Thread.Sleep(100);
+                }
+                Assert.Contains("Geometry: 1000x700", Run("xdotool", "getwindowgeometry " + w));
+                foreach (string key in keys.Split(' '))
+                {
+                    Run("xdotool", "windowfocus --sync " + w + " keydown " + key + " sleep 0.2 keyup " + key + " sleep 0.2");
+                }
+                Assert.True(p.WaitForExit(20000));
             }
-            foreach (string key in keys.Split(' '))
+            finally
             {
-                Run("xdotool", "windowfocus --sync " + w + " keydown " + key + " sleep 0.2 keyup " + key + " sleep 0.2");
+                if (!p.HasExited)
+                {
+                    p.Kill();
+                }
             }
-            Assert.True(p.WaitForExit(20000));
         }
     }
 }

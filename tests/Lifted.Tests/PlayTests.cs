@@ -125,10 +125,11 @@ namespace Lifted.Tests
                 TheMan.DecreaseSleep(2.5f);
                 Vec2 p = Position(TheMan);
                 Add(food, p.X, p.Y - 60);
+                GameObject added = Objects(food)[Objects(food).Count - 1];
                 Steps(60);
                 Assert.Equal(state, TheMan.State);
                 Assert.Equal(sleep, TheMan.Sleep);
-                Assert.DoesNotContain(Get<List<GameObject>>(TheLevel, "objectList"), o => o.ToString() == food && o.GetPrimaryBody().GetPosition().X == p.X);
+                Assert.DoesNotContain(added, Get<List<GameObject>>(TheLevel, "objectList"));
             });
         }
 
