@@ -146,9 +146,17 @@ namespace Lifted.Tests
             Process p = Process.Start(new ProcessStartInfo("dotnet", "Lifted.dll") { WorkingDirectory = AppContext.BaseDirectory });
             try
             {
-                string w = Run("xdotool", "search --sync --pid " + p.Id).Split('\n')[0];
-                // Waits for the title screen (the START picture) to be drawn.
+                // xdotool stops with nothing found when a window it reads is closed meanwhile, as
+                // one is while the game starts; an empty id would leave import waiting for a click.
+                string w = "";
                 int tries = 0;
+                while (w == "")
+                {
+                    Assert.True(++tries < 200, "no window");
+                    w = Run("xdotool", "search --sync --pid " + p.Id).Split('\n')[0];
+                }
+                // Waits for the title screen (the START picture) to be drawn.
+                tries = 0;
                 while (!Run("import", "-window " + w + " -crop 1x1+500+300 -depth 8 txt:-").Contains("srgb(59,91,140)"))
                 {
                     Assert.True(++tries < 200, "no title screen");
