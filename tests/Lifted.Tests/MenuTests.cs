@@ -146,14 +146,16 @@ namespace Lifted.Tests
             Process p = Process.Start(new ProcessStartInfo("dotnet", "Lifted.dll") { WorkingDirectory = AppContext.BaseDirectory });
             try
             {
-                // xdotool stops with nothing found when a window it reads is closed meanwhile, as
-                // one is while the game starts; an empty id would leave import waiting for a click.
+                // While the game starts, a hidden window of its own comes and goes before the one it
+                // shows. xdotool stops with nothing found when a window it reads is closed meanwhile,
+                // and import waits for a click when its window is gone: look again until the shown
+                // window is found.
                 string w = "";
                 int tries = 0;
                 while (w == "")
                 {
                     Assert.True(++tries < 200, "no window");
-                    w = Run("xdotool", "search --sync --pid " + p.Id).Split('\n')[0];
+                    w = Run("xdotool", "search --sync --onlyvisible --pid " + p.Id).Split('\n')[0];
                 }
                 // Waits for the title screen (the START picture) to be drawn.
                 tries = 0;
