@@ -6,6 +6,7 @@ using System.IO;
 using System.Reflection;
 using System.Threading;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
 using Xunit;
 
 namespace Lifted.Tests
@@ -60,7 +61,9 @@ namespace Lifted.Tests
             public override void Update(GameTime gameTime)
             {
                 fixture.Frame++;
-                while (fixture.actions.TryTake(out Action action))
+                // Runs what was queued before this Update; what an action queues again runs after
+                // the next one.
+                for (int n = fixture.actions.Count; n > 0 && fixture.actions.TryTake(out Action action); n--)
                 {
                     action();
                 }
@@ -94,6 +97,30 @@ namespace Lifted.Tests
             Do(() => { a(); return 0; });
         }
 
+        /// <summary>
+        /// Sends xdotool the commands, if any, then waits until done holds, checked on the game
+        /// thread after every Update from before the commands are sent; gives the frame it first
+        /// held at. The game reads input once a tick, and under load a tick runs many Updates.
+        /// </summary>
+        public int Until(Func<bool> done, string commands = null)
+        {
+            int frame = 0;
+            ManualResetEventSlim found = new ManualResetEventSlim();
+            Action check = null;
+            check = () =>
+            {
+                if (done()) { frame = Frame; found.Set(); }
+                else { actions.Add(check); }
+            };
+            actions.Add(check);
+            if (commands != null)
+            {
+                Run("xdotool", commands);
+            }
+            Assert.True(found.Wait(TimeSpan.FromSeconds(120)), "not seen by the game");
+            return frame;
+        }
+
         public void Frames(int n)
         {
             int end = Do(() => Frame) + n;
@@ -102,19 +129,22 @@ namespace Lifted.Tests
 
         public void Key(string key, int frames = 4)
         {
-            Run("xdotool", "windowfocus --sync " + window + " keydown " + key);
+            Until(() => Keyboard.GetState().GetPressedKeyCount() > 0, "windowfocus --sync " + window + " keydown " + key);
             Frames(frames);
-            Run("xdotool", "keyup " + key);
+            Until(() => Keyboard.GetState().GetPressedKeyCount() == 0, "keyup " + key);
             Frames(4);
         }
 
         /// <summary>
-        /// Moves the pointer to (x, y) in the game window, then presses or lets go of buttons. The
-        /// game sees where the pointer is only when a button changes.
+        /// Moves the pointer to (x, y) in the game window, then presses or lets go of the left button,
+        /// and waits until the game has seen that and then holds; gives the frame of that. The game
+        /// sees where the pointer is only when a button changes.
         /// </summary>
-        public void Mouse(float x, float y, string buttons)
+        public int Mouse(float x, float y, string buttons, Func<bool> then = null)
         {
-            Run("xdotool", "mousemove --window " + window + " " + (int)x + " " + (int)y + " " + buttons);
+            ButtonState state = buttons.EndsWith("mouseup 1") ? ButtonState.Released : ButtonState.Pressed;
+            return Until(() => Microsoft.Xna.Framework.Input.Mouse.GetState().LeftButton == state && (then == null || then()),
+                "mousemove --window " + window + " " + (int)x + " " + (int)y + " " + buttons);
         }
 
         public void Click(float x, float y)

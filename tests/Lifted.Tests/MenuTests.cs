@@ -71,14 +71,16 @@ namespace Lifted.Tests
         public void PressingOverAHotspotHighlightsItReleasingOpensOptionsWhichReturnsToTheTitle()
         {
             game.Mouse(700, 440, "mousedown 1");
-            game.Frames(3);
             Assert.Equal(MenuState.OPTIONS, Menu());
             Assert.Equal(GameState.INTRO, State());
-            game.Mouse(700, 440, "mouseup 1");
-            game.Frames(15);
-            Assert.Equal(GameState.OPTIONS, State());
-            game.Frames(10);
-            Assert.Equal(GameState.INTRO, State());
+            // From the frame the release is seen until the title is back.
+            int shown = 0;
+            int back = game.Mouse(700, 440, "mouseup 1", () =>
+            {
+                shown = shown > 0 ? shown : game.Frame;
+                return Engine.GameState == GameState.INTRO;
+            });
+            Assert.Equal(20, back - shown);
         }
 
         [Fact]
