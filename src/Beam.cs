@@ -85,6 +85,11 @@ namespace Lifted
                     return true;
                 }
             }
+            else if (collidedShape != null)
+            {
+                // A shape with no game object, such as a button's side block, still stops the beam.
+                beam.EndPoint = collisionPoint;
+            }
 
             //Nothing to Lift
             beam.Next = null;
@@ -164,7 +169,10 @@ namespace Lifted
                 // The chain is rebuilt from scratch every frame, so segments never outlive the
                 // frame that cast them.
                 components = new BeamComponent(origin, direction);
-                for (BeamComponent beam = components; beam != null; beam = beam.Next)
+                // Mirrors facing each other would bounce the beam between them without end, so no
+                // more than MAX_BEAM_SEGMENTS segments are cast.
+                int segments = 0;
+                for (BeamComponent beam = components; beam != null && segments++ < Constants.MAX_BEAM_SEGMENTS; beam = beam.Next)
                 {
                     Vec2 collisionPoint;
                     Vec2 normal;

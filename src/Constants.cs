@@ -96,6 +96,7 @@ namespace Lifted
         /// Counted in frames, so the real delay depends on the frame rate.
         /// </summary>
         public const int BEAM_COOLDOWN = 5;     //The downtime in frames of the beam deployments
+        public const int MAX_BEAM_SEGMENTS = 100;   //The most segments one beam is cast in, so mirrors facing each other cannot bounce it for ever
 
         //ParticleGenerator Constants
         public static Color BEAM_COLOR = new Color(.2f, .6f, .6f);

@@ -196,7 +196,7 @@ namespace Lifted
                 settings.IgnoreComments = true;
 
                 /* format the string to define the correct directory for addressing */
-                XmlReader xmlReader = XmlReader.Create(Content.RootDirectory + @"\SaveFile.xml",
+                using XmlReader xmlReader = XmlReader.Create(Content.RootDirectory + @"\SaveFile.xml",
                           settings);
 
                 while (xmlReader.Read())
@@ -493,6 +493,7 @@ namespace Lifted
                                         {
                                             gameController.Enter = false;
                                             currentLevelInt = 1;
+                                            timer = 0;
                                             ChangeState(Enumerations.GameState.PLAYING);
                                             // Reset after ChangeState so the level-select cursor
                                             // starts on the first box.

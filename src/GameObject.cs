@@ -238,7 +238,7 @@ namespace Lifted
                     break;
                 case "button":
                     this.type = Enumerations.ObjectType.BUTTON;
-                    this.image = GameObject.button;
+                    this.image = GameObject.button_top;
                     this.scale = GameObject.button_scale;
                     break;
             }

@@ -27,7 +27,7 @@ namespace Lifted
             settings.ConformanceLevel = ConformanceLevel.Fragment;
             settings.IgnoreWhitespace = true;
             settings.IgnoreComments = true;
-            XmlReader reader = XmlReader.Create(filename.Replace('\\', System.IO.Path.DirectorySeparatorChar), settings);
+            using XmlReader reader = XmlReader.Create(filename.Replace('\\', System.IO.Path.DirectorySeparatorChar), settings);
             
             while (reader.Read())
             {   

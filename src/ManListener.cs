@@ -55,8 +55,8 @@ namespace Lifted
                 Man man = go1 as Man;
 
                 // Once a fan was hit or the man woke up, further contacts are ignored so the
-                // outcome cannot change.
-                if (man.GetLevel().FanHitFlag || man.GetLevel().ManWokeUpFlag)
+                // outcome cannot change; so are further contacts with an item already eaten.
+                if (man.GetLevel().FanHitFlag || man.GetLevel().ManWokeUpFlag || objectsToRemove.Contains(go2))
                 {
                     return;
                 }

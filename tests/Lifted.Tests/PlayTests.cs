@@ -98,6 +98,27 @@ namespace Lifted.Tests
             Assert.Equal(lifted, game.Do(() => Position(Objects("crate")[1]).Y) < y0 - 20);
         }
 
+        /// <summary>
+        /// Both mirrors' faces lie inside the UFO's round sensor, which a segment starting in it
+        /// passes over, so a beam aimed straight across bounces between them.
+        /// </summary>
+        [Fact]
+        public void ABeamBetweenTwoMirrorsFacingEachOtherIsCutShort()
+        {
+            game.Play(31);
+            game.Do(() =>
+            {
+                Add("mirror", 470, 60, 0, false, false);
+                Add("mirror", 530, 60, 180, false, false);
+            });
+            game.Mouse(700, 60, "mousedown 1");
+            game.Frames(3);
+            int segments = game.Do(() => Get<BeamComponent>(Get<Beam>(TheLevel, "beam"), "components").Count());
+            game.Mouse(700, 60, "mouseup 1");
+            // The last segment cast leaves a next one behind that is never cast.
+            Assert.InRange(segments, 3, Constants.MAX_BEAM_SEGMENTS + 1);
+        }
+
         [Fact]
         public void TouchingTheUfoWinsTheLevel()
         {
@@ -113,10 +134,12 @@ namespace Lifted.Tests
         }
 
         [Theory]
-        [InlineData("cake", ManState.BIG, 30f)]
-        [InlineData("celery", ManState.SMALL, 30f)]
-        [InlineData("teddy", ManState.NORMAL, 40f)]
-        public void FoodThatTouchesTheManIsEatenAndChangesHim(string food, ManState state, float sleep)
+        [InlineData("cake", ManState.BIG, 30f, 60f)]
+        [InlineData("celery", ManState.SMALL, 30f, 60f)]
+        [InlineData("teddy", ManState.NORMAL, 40f, 60f)]
+        // Put down on him, the teddy touches several of his parts in the same step.
+        [InlineData("teddy", ManState.NORMAL, 40f, 0f)]
+        public void FoodThatTouchesTheManIsEatenAndChangesHim(string food, ManState state, float sleep, float above)
         {
             game.Do(() =>
             {
@@ -124,7 +147,7 @@ namespace Lifted.Tests
                 Steps(30);
                 TheMan.DecreaseSleep(2.5f);
                 Vec2 p = Position(TheMan);
-                Add(food, p.X, p.Y - 60);
+                Add(food, p.X, p.Y - above);
                 GameObject added = Objects(food)[Objects(food).Count - 1];
                 Steps(60);
                 Assert.Equal(state, TheMan.State);
@@ -205,6 +228,8 @@ namespace Lifted.Tests
             {
                 Engine.LoadLevel(31);
                 Add("button", 450, 555);
+                // A button among the room's pieces, as a level file's FLOOR can give.
+                TheLevel.AddObject("FLOOR", "button", new Vec2(300, 555), false, false, 0);
                 Steps(20);
                 Assert.DoesNotContain(Get<List<GameObject>>(TheLevel, "floorList"), wall => wall.Penetrable);
                 Add("crate", 450, 350);
