@@ -39,7 +39,7 @@ namespace Lifted
             this.world = world;
             components = new BeamComponent(new Vec2(0,0),new Vec2(0,0));
             generator = new ParticleGenerator();
-            beamCoolDown = 5;
+            beamCoolDown = Constants.BEAM_COOLDOWN;
             StopBeamSound();
             BeamCue = GameEngine.SoundBank.GetCue("Beam");            
         }
@@ -75,7 +75,7 @@ namespace Lifted
             if (collidedShape != null && collidedShape.GetBody().GetUserData() != null)
             {
                 //See if we have collided with a point further along the beam which collides with an object
-                if ((collisionPoint - beam.Origin).Length() > 0.1f)
+                if ((collisionPoint - beam.Origin).Length() > Constants.TOLERANCE)
                 {
                     beam.EndPoint = collisionPoint;
                     // The next segment starts at the hit point with a zero direction, so it ends
@@ -132,7 +132,7 @@ namespace Lifted
             {
                 // Subtracting gravity cancels it, and the -0.3 of the beam direction pulls the
                 // object back toward the beam's origin.
-                Vec2 forceDirection = -0.3f * beam.Direction - world.Gravity;
+                Vec2 forceDirection = -Constants.BEAM_FORCE * beam.Direction - world.Gravity;
                 Body body = objectInBeam.GetPrimaryBody();
                 body.WakeUp();
                 body.SetLinearVelocity(forceDirection);
@@ -161,7 +161,7 @@ namespace Lifted
                 // the frame it is 5, so once every five frames.
                 if (beamCoolDown <= 0)
                 {
-                    beamCoolDown = 5;
+                    beamCoolDown = Constants.BEAM_COOLDOWN;
                 }
                 Vec2 origin = new Vec2(0, 0);
                 Vec2 direction = new Vec2(0, 0);
@@ -187,7 +187,7 @@ namespace Lifted
             else
             {
                 StopBeamSound();
-                beamCoolDown = 5;
+                beamCoolDown = Constants.BEAM_COOLDOWN;
             }
         }
 
@@ -198,7 +198,7 @@ namespace Lifted
 
         public void GenerateParticles()
         {
-            if (beamCoolDown == 5)
+            if (beamCoolDown == Constants.BEAM_COOLDOWN)
             {
                 int numberOfBeamSegments = components.Count();
                 Random random = new Random();
@@ -211,7 +211,7 @@ namespace Lifted
 
                     // The particle count per segment shrinks as segments multiply, keeping the
                     // total near 0.3 times the beam length.
-                    float particleSpacing = 0.3f*mag / numberOfBeamSegments;
+                    float particleSpacing = Constants.PARTICLE_DENSITY * mag / numberOfBeamSegments;
                     for (float i = 0; i <= particleSpacing; i++)
                     {
                         Vec2 pos = i / particleSpacing * beamLength + beamSegment.Origin;

@@ -43,19 +43,19 @@ namespace Lifted
 
             // Angle picks the blow direction: near 0 blows left, near PI/2 up, near PI right, near
             // 3PI/2 down. The last two accept up to 1 radian off, and any other angle keeps DOWN.
-            if((float)System.Math.Abs(angle - 0) <= 0.1)
+            if(System.Math.Abs(angle) <= 0.1)
             {
                 dir = Directions.LEFT;
             }
-            else if((float)System.Math.Abs(angle - (float)System.Math.PI/2) <= 0.1)
+            else if(System.Math.Abs(angle - Constants.HALF_PI) <= 0.1)
             {
                 dir = Directions.UP;
             }
-            else if((float)System.Math.Abs(angle - System.Math.PI) <= 1)
+            else if(System.Math.Abs(angle - Constants.PI) <= 1)
             {
                 dir = Directions.RIGHT;
             }
-            else if((float)System.Math.Abs(angle - (3 * System.Math.PI / 2)) <= 1)
+            else if(System.Math.Abs(angle - Constants.THREE_HALVES_PI) <= 1)
             {
                 dir = Directions.DOWN;
             }
@@ -72,21 +72,21 @@ namespace Lifted
                 switch(dir)
                 {
                     case Directions.DOWN:
-                        segment.P1 = body.GetPosition() + new Vec2(((float)(offset) / (float)sensors) * width - width / 2, (0));
+                        segment.P1 = body.GetPosition() + new Vec2((float)offset / sensors * width - width / 2, 0);
                         // Each ray runs 200 units from the fan.
-                        segment.P2 = segment.P1 + new Vec2((0), (200));
+                        segment.P2 = segment.P1 + new Vec2(0, Constants.FAN_DIST);
                         break;
                     case Directions.UP:
-                        segment.P1 = body.GetPosition() + new Vec2(((float)(offset) / (float)sensors) * width - width / 2, (0));
-                        segment.P2 = segment.P1 + new Vec2((0), (-200));
+                        segment.P1 = body.GetPosition() + new Vec2((float)offset / sensors * width - width / 2, 0);
+                        segment.P2 = segment.P1 + new Vec2(0, -Constants.FAN_DIST);
                         break;
                     case Directions.LEFT:
-                        segment.P1 = body.GetPosition() + new Vec2((0), ((float)(offset) / (float)sensors) * width - width / 2);
-                        segment.P2 = segment.P1 + new Vec2((-200), (0));
+                        segment.P1 = body.GetPosition() + new Vec2(0, (float)offset / sensors * width - width / 2);
+                        segment.P2 = segment.P1 + new Vec2(-Constants.FAN_DIST, 0);
                         break;
                     case Directions.RIGHT:
-                        segment.P1 = body.GetPosition() + new Vec2((0), ((float)(offset) / (float)sensors) * width - width / 2);
-                        segment.P2 = segment.P1 + new Vec2((200), (0));
+                        segment.P1 = body.GetPosition() + new Vec2(0, (float)offset / sensors * width - width / 2);
+                        segment.P2 = segment.P1 + new Vec2(Constants.FAN_DIST, 0);
                         break;
                 }
                 float lambda = 0;
@@ -102,16 +102,16 @@ namespace Lifted
                     switch(dir)
                     {
                         case Directions.DOWN:
-                            shape.GetBody().ApplyForce(new Vec2(0, (2.5f)), shape.GetBody().GetWorldCenter());
+                            shape.GetBody().ApplyForce(new Vec2(0, Constants.FAN_FORCE), shape.GetBody().GetWorldCenter());
                             break;
                         case Directions.UP:
-                            shape.GetBody().ApplyForce(new Vec2(0, (-2.5f)), shape.GetBody().GetWorldCenter());
+                            shape.GetBody().ApplyForce(new Vec2(0, -Constants.FAN_FORCE), shape.GetBody().GetWorldCenter());
                             break;
                         case Directions.LEFT:
-                            shape.GetBody().ApplyForce(new Vec2((-2.5f), 0), shape.GetBody().GetWorldCenter());
+                            shape.GetBody().ApplyForce(new Vec2(-Constants.FAN_FORCE, 0), shape.GetBody().GetWorldCenter());
                             break;
                         case Directions.RIGHT:
-                            shape.GetBody().ApplyForce(new Vec2((2.5f), 0), shape.GetBody().GetWorldCenter());
+                            shape.GetBody().ApplyForce(new Vec2(Constants.FAN_FORCE, 0), shape.GetBody().GetWorldCenter());
                             break;
                     }
                 }

@@ -259,7 +259,7 @@ namespace Lifted
             worldAABB.UpperBound = new Vec2(2000.0f, 1400.0f);
 
             //create world
-            world = new World(worldAABB, new Vec2(0.0f, 0.001f), false);
+            world = new World(worldAABB, new Vec2(0.0f, Constants.GRAVITY), false);
 
             ManListener manListener = new ManListener(SoundBank);
             world.SetContactListener(manListener);
@@ -374,8 +374,8 @@ namespace Lifted
 
             // The category names must match those in the XACT project; "Fail" is amplified to
             // twice its volume.
-            AudioEngine.GetCategory("Music").SetVolume(0.5f);
-            AudioEngine.GetCategory("Fail").SetVolume(2f);
+            AudioEngine.GetCategory("Music").SetVolume(Constants.MUSIC_VOLUME);
+            AudioEngine.GetCategory("Fail").SetVolume(Constants.SFX_VOLUME);
 
             Level.LoadContent(content);
             GameObject.LoadContent(content);

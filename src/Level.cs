@@ -87,7 +87,7 @@ namespace Lifted
             temp = new GameObject("metalcorner", this, new Vec2(200f-offSet, 600), world, false, false, 0);
             floorList.Add(temp);
             // The right corner is rotated by 3*PI/2 radians to mirror the left one.
-            temp = new GameObject("metalcorner", this, new Vec2(800f+offSet, 600), world, false, false, (float)System.Math.PI + ((float)System.Math.PI / 2));
+            temp = new GameObject("metalcorner", this, new Vec2(800f+offSet, 600), world, false, false, Constants.THREE_HALVES_PI);
             floorList.Add(temp);
             // The bottom wall
             for (float i = 200f+offSet; i < 800; i += tileSize)
@@ -282,7 +282,7 @@ namespace Lifted
             {
                 // Once the counter runs out after a wake-up, the man returns to his start at sleep
                 // 50 and this attempt gets no score.
-                ResetMan(man.OriginalPosition.X, man.OriginalPosition.Y, 0, Enumerations.ManState.NORMAL, 50.0f);
+                ResetMan(man.OriginalPosition.X, man.OriginalPosition.Y, 0, Enumerations.ManState.NORMAL, Constants.MAX_SLEEP);
                 ManWokeUpFlag = false;
                 GameEngine.SoundBank.PlayCue("LevelFail");
                 no_score = true;
@@ -295,7 +295,7 @@ namespace Lifted
                 if(disembodyCounter <= 0)
                 {
                     man.DestroyJoints();
-                    disembodyCounter = 100;
+                    disembodyCounter = Constants.DISEMBODY_TIME;
                     GameEngine.SoundBank.PlayCue("LevelFail");
                 }
                 ManWokeUpFlag = true;

@@ -59,7 +59,7 @@ namespace Lifted
             draw_layer = .6f;
             // Every man starts NORMAL with a sleep of 50, which is also the cap that IncreaseSleep
             // enforces.
-            CreateMan(position.X, position.Y, angle, Enumerations.ManState.NORMAL, 50);       
+            CreateMan(position.X, position.Y, angle, Enumerations.ManState.NORMAL, Constants.MAX_SLEEP);       
         }
 
         /// <summary>
@@ -353,7 +353,7 @@ namespace Lifted
         {
             // The loss grows with impact speed in either direction: a collider at -2.5 costs 20
             // sleep.
-            float value = System.Math.Abs(velocity) * 8;
+            float value = System.Math.Abs(velocity) * Constants.PAIN_SCALE;
 
             sleep -= value;
             if (sleep < 0)
@@ -374,9 +374,9 @@ namespace Lifted
         {
             // Each call restores 10 up to a cap of 50; from 45 it reaches 50.
             sleep += 10;
-            if (sleep > 50)
+            if (sleep > Constants.MAX_SLEEP)
             {
-                sleep = 50;
+                sleep = Constants.MAX_SLEEP;
             }
 
             // The level is always given -10, even when the cap cut the actual gain short.

@@ -32,11 +32,11 @@ namespace Lifted
             GameObject go1 = (GameObject)point.Shape1.GetBody().GetUserData();
             GameObject go2 = (GameObject)point.Shape2.GetBody().GetUserData();
             //Box Collisions
-            if (go1 != null && go1.ToString().Equals("crate") && go2 != null && !go2.ToString().Equals("UFO") && point.Velocity.Length() >= 0.5f) 
+            if (go1 != null && go1.ToString().Equals("crate") && go2 != null && !go2.ToString().Equals("UFO") && point.Velocity.Length() >= Constants.VELOCITY_THRESH) 
             {
                 soundBank.PlayCue("Furniture");
             }
-            if (go2 != null && go2.ToString().Equals("crate") && go1 != null && !go1.ToString().Equals("UFO") && point.Velocity.Length() >= 0.5f)
+            if (go2 != null && go2.ToString().Equals("crate") && go1 != null && !go1.ToString().Equals("UFO") && point.Velocity.Length() >= Constants.VELOCITY_THRESH)
             {
                 soundBank.PlayCue("Furniture");
             }            
@@ -104,7 +104,7 @@ namespace Lifted
                 {
                     man.GetLevel().FanHitFlag = true;
                 }
-                else if (point.Velocity.Length() > 0.5f)
+                else if (point.Velocity.Length() > Constants.VELOCITY_THRESH)
                 {
                     man.DecreaseSleep(point.Velocity.Length());
                     soundBank.PlayCue("HumanCollide");

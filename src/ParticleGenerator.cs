@@ -16,8 +16,8 @@ namespace Lifted
     {
         //Once our particle has entered our pool it can't leave - if we want a bigger pool we're going to have to increase the number in constants.cs
 
-        private float layerDepth = 0.3f;
-        private float particleScale = 0.2f;
+        private float layerDepth = Constants.BEAM_LAYERDEPTH;
+        private float particleScale = Constants.PARTICLE_SCALE;
         private Particle[] Particles = new Particle[Constants.MAX_PARTICLES];
         /// <summary>
         /// Holds only dead particles; a particle is queued again only when its Life reaches exactly

@@ -23,13 +23,13 @@ namespace Lifted
             float x = body.GetPosition().X;
             // The ship is pushed left or right while x stays between 0 and 1000; inside those
             // bounds holding both keys cancels out.
-            if(keyState.IsKeyDown(Keys.D) && x < 1000)
+            if(keyState.IsKeyDown(Keys.D) && x < Constants.SCREEN_WIDTH)
             {
-                body.ApplyForce(new Vec2(130, 0), body.GetPosition());
+                body.ApplyForce(new Vec2(Constants.SHIP_FORCE, 0), body.GetPosition());
             }
             if(keyState.IsKeyDown( Keys.A) && x > 0)
             {
-                body.ApplyForce(new Vec2(-130, 0), body.GetPosition());
+                body.ApplyForce(new Vec2(-Constants.SHIP_FORCE, 0), body.GetPosition());
             }
         }
     }

@@ -25,7 +25,7 @@ namespace Lifted
         {
             this.level = level;
             position = new Vector2(0, 0);
-            sleep = 50;
+            sleep = Constants.MAX_SLEEP;
             meter = GameObject.sleepmeter;
             slither = GameObject.slither;
             scale = 1.2f;
@@ -37,7 +37,7 @@ namespace Lifted
             Vector2 drawPosition = position + new Vector2(50, 15) * scale;
             // sleep 50 gives a bar of 100 * 1.2 = 120 pixels, one slither sprite per pixel; sleep
             // 0 draws none.
-            float length = (100 * scale * sleep) / 50;
+            float length = (100 * scale * sleep) / Constants.MAX_SLEEP;
             for (float i = 0; i < length; i++)
             {
                 spritebatch.Draw(slither, drawPosition + new Vector2(i, 0), null, Color.White, 0, new Vector2(0, 0), scale, SpriteEffects.None, 0.8f);
