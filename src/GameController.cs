@@ -114,13 +114,13 @@ namespace Lifted
             }
 
             // Check selections in hotspot bar at bottom of the game screen.
-            if ( 620 <= mouse.Y && mouse.Y <= 700 && mouse.X >= 480 && mouse.LeftButton == ButtonState.Pressed)
+            if ( 620 <= mouse.Y && mouse.Y <= Constants.SCREEN_HEIGHT && mouse.X >= Constants.MAIN_MENU_X && mouse.LeftButton == ButtonState.Pressed)
             {
-                if (mouse.X <= 572)
+                if (mouse.X <= Constants.LEVEL_SELECT_X)
                     gameState = Enumerations.GameState.INTRO;
-                else if (mouse.X <= 682)
+                else if (mouse.X <= Constants.RESTART_LEVEL_X)
                     gameState = Enumerations.GameState.LEVEL_SELECT;
-                else if (mouse.X <= 805)
+                else if (mouse.X <= Constants.RESTART_LEVEL_X_END)
                     mouseRestartLevel = true;
             }
             else

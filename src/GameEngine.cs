@@ -115,8 +115,8 @@ namespace Lifted
 
                 gameController = new GameController(this);
 
-                graphics.PreferredBackBufferWidth = 1000;
-                graphics.PreferredBackBufferHeight = 700;
+                graphics.PreferredBackBufferWidth = Constants.SCREEN_WIDTH;
+                graphics.PreferredBackBufferHeight = Constants.SCREEN_HEIGHT;
                 graphics.ApplyChanges();
 
                 // Keeps scores at exactly 30 entries so scores[levelNum - 1] is valid for levels
@@ -717,7 +717,7 @@ namespace Lifted
                         // Reuses the last menu background picked while drawing INTRO.
                         spriteBatch.Draw(menuBG, new Rectangle(0, 50, menuBG.Width, menuBG.Height), null, Color.White, 0f, new Vector2(0, 0), SpriteEffects.None, 1f);
                         //weasel!!
-                        spriteBatch.Draw(weasel, (new Vector2(1000, 700)) / 2, null,
+                        spriteBatch.Draw(weasel, new Vector2(Constants.SCREEN_WIDTH, Constants.SCREEN_HEIGHT) / 2, null,
                             Color.White, 0, new Vector2(weasel.Width, weasel.Height) / 2, 1,
                             SpriteEffects.None, 0.1f);
                         spriteBatch.DrawString(font, "NO OPTIONS!", new Vector2(500, 680),
@@ -738,19 +738,19 @@ namespace Lifted
                                 int level = i * 6 + j + 1;
 
                                 spriteBatch.Draw(selectBox, new Vector2(120 + j * 140, 170 + i * 75), null, Color.White,
-                                    0f, new Vector2(0, 0), 0.4f, SpriteEffects.None, 0.1f);
+                                    0f, new Vector2(0, 0), Constants.SELECT_BUTTON_SCALE, SpriteEffects.None, 0.1f);
                                 if (level <= 6)
                                 {
                                     // Centres the label in the box, which is drawn at 0.4 scale,
                                     // so half its size times 0.4 is its centre offset.
-                                    spriteBatch.DrawString(font, "T" + level, new Vector2(120 + j * 140, 170 + i * 75) + new Vector2(selectBox.Width, selectBox.Height) / 2 * 0.4f, Color.White,
+                                    spriteBatch.DrawString(font, "T" + level, new Vector2(120 + j * 140, 170 + i * 75) + new Vector2(selectBox.Width, selectBox.Height) / 2 * Constants.SELECT_BUTTON_SCALE, Color.White,
                                         0, font.MeasureString("T" + level) / 2, 0.6f, SpriteEffects.None, 0);
                                 }
                                 else if (level <= maxLevelBeaten + 1)
                                 {
                                     // Regular levels are shown starting from 1, so grid level 7
                                     // reads "1".
-                                    spriteBatch.DrawString(font, "" + ((level - 6)), new Vector2(120 + j * 140, 170 + i * 75) + new Vector2(selectBox.Width, selectBox.Height) / 2 * 0.4f, Color.White,
+                                    spriteBatch.DrawString(font, "" + (level - 6), new Vector2(120 + j * 140, 170 + i * 75) + new Vector2(selectBox.Width, selectBox.Height) / 2 * Constants.SELECT_BUTTON_SCALE, Color.White,
                                         0, font.MeasureString("" + (level - 6)) / 2, 0.6f, SpriteEffects.None, 0);
                                 }
                                 else
@@ -765,7 +765,7 @@ namespace Lifted
                     }
                 case Enumerations.GameState.PLAYING:
                     {
-                        spriteBatch.Draw(gameBackground, new Rectangle(0, 0, 1000, 700), null, Color.White,
+                        spriteBatch.Draw(gameBackground, new Rectangle(0, 0, Constants.SCREEN_WIDTH, Constants.SCREEN_HEIGHT), null, Color.White,
                                     0f, new Vector2(0, 0), SpriteEffects.None, 1f);
                         
                         currentLevel.Draw(spriteBatch);                    
@@ -773,7 +773,7 @@ namespace Lifted
                     }
                 case Enumerations.GameState.GAME_OVER:
                     {
-                        spriteBatch.Draw(gameBackground, new Rectangle(0, 0, 1000, 700), null, Color.White,
+                        spriteBatch.Draw(gameBackground, new Rectangle(0, 0, Constants.SCREEN_WIDTH, Constants.SCREEN_HEIGHT), null, Color.White,
                                     0f, new Vector2(0, 0), SpriteEffects.None, 1f);
                     
                         currentLevel.Draw(spriteBatch);

@@ -319,20 +319,20 @@ namespace Lifted
         // This is where we draw.
         public void Draw(SpriteBatch spriteBatch)
         {
-            spriteBatch.Draw(bgTexture, new Rectangle(200, 0, 600, 600), null, Color.White, 0.0f, new Vector2(0,0), SpriteEffects.None, 0.9f);
-            spriteBatch.Draw(bottomBar, new Vector2(0, 700 - bottomBar.Height), null, Color.White, 0.0f, new Vector2(0,0), 1.0f, SpriteEffects.None, 0.02f);
+            spriteBatch.Draw(bgTexture, new Rectangle(200, 0, Constants.LEVEL_WIDTH, Constants.LEVEL_HEIGHT), null, Color.White, 0.0f, new Vector2(0,0), SpriteEffects.None, 0.9f);
+            spriteBatch.Draw(bottomBar, new Vector2(0, Constants.SCREEN_HEIGHT - bottomBar.Height), null, Color.White, 0.0f, new Vector2(0,0), 1.0f, SpriteEffects.None, 0.02f);
 
             // draw level number
             string levelString = (levelNumber < 1) ? "Tutorial" : "Level " + levelNumber;
             spriteBatch.DrawString(font, levelString, new Vector2(904, 663), Color.LightGoldenrodYellow, 0.0f, font.MeasureString(levelString) / 2, 0.7f, SpriteEffects.None, 0.0f);
-            spriteBatch.Draw(tutorialGlow, new Vector2(-10, 700 - tutorialFrame.Height), null, Color.White, 0.0f, new Vector2(0,0), 1.0f, SpriteEffects.None, 0.01f);
+            spriteBatch.Draw(tutorialGlow, new Vector2(-10, Constants.SCREEN_HEIGHT - tutorialFrame.Height), null, Color.White, 0.0f, new Vector2(0,0), 1.0f, SpriteEffects.None, 0.01f);
 
-            string glossaryString = levelNumber == -5 ? "       Try lifting the\nhuman and furniture!" :
-                levelNumber == -4 ? "       See the difference\nbetween wood and glass?" :
-                levelNumber == -3 ? " Use the mirror to\nreflect your beam!" :
-                levelNumber == -2 ? "Use celery and cake to\nchange the man's size!" :
-                levelNumber == -1 ? "See what happens when\n   you press the button!" :
-                levelNumber == 0 ? "       Fans?! Increase his\nsleep meter with a teddy." :
+            string glossaryString = levelNumber == -5 ? Constants.objects :
+                levelNumber == -4 ? Constants.walls :
+                levelNumber == -3 ? Constants.mirrors :
+                levelNumber == -2 ? Constants.items :
+                levelNumber == -1 ? Constants.buttons :
+                levelNumber == 0 ? Constants.fans :
                 Constants.random[levelNumber % Constants.random.Count()];
             spriteBatch.DrawString(font, glossaryString, new Vector2(272, 670), Color.Black, 0f, font.MeasureString(glossaryString) / 2, 0.45f, SpriteEffects.None, 0.001f);
 
