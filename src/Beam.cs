@@ -163,8 +163,8 @@ namespace Lifted
                 {
                     beamCoolDown = Constants.BEAM_COOLDOWN;
                 }
-                Vec2 origin = new Vec2(0, 0);
-                Vec2 direction = new Vec2(0, 0);
+                Vec2 origin;
+                Vec2 direction;
                 beamController.GetFirstBeamComponent(out origin, out direction);
                 // The chain is rebuilt from scratch every frame, so segments never outlive the
                 // frame that cast them.
@@ -204,8 +204,8 @@ namespace Lifted
                 Random random = new Random();
                 for (BeamComponent beamSegment = components; beamSegment != null; beamSegment = beamSegment.Next)
                 {
-                    var beamLength = new Vec2(beamSegment.EndPoint.X - beamSegment.Origin.X, beamSegment.EndPoint.Y - beamSegment.Origin.Y);
-                    var beamDir = new Vec2(beamLength.X, beamLength.Y);
+                    Vec2 beamLength = beamSegment.EndPoint - beamSegment.Origin;
+                    Vec2 beamDir = beamLength;
                     beamDir.Normalize(); 
                     float mag = beamLength.Length();
 

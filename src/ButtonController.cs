@@ -42,7 +42,7 @@ namespace Lifted
                     pressed = false;
                 }
                 // Pushes up against the press so the button springs back.
-                buttonBody.ApplyForce(new Vec2(0, -1 * Constants.BUTTON_FORCE), buttonBody.GetWorldCenter());
+                buttonBody.ApplyForce(new Vec2(0, -Constants.BUTTON_FORCE), buttonBody.GetWorldCenter());
             }
             else
             {

@@ -89,8 +89,8 @@ namespace Lifted
                         segment.P2 = segment.P1 + new Vec2(Constants.FAN_DIST, 0);
                         break;
                 }
-                float lambda = 0;
-                Vec2 normal = new Vec2();
+                float lambda;
+                Vec2 normal;
                 bool solid = false;
                 // Only the first shape on each ray is pushed, so whatever is nearest shields
                 // things behind it.

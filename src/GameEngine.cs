@@ -160,10 +160,9 @@ namespace Lifted
             // scores[INDEX].
             foreach (float score in scores)
             {
-                float s = score;
                 xmlWriter.WriteStartElement("LEVEL");
                 xmlWriter.WriteElementString("INDEX", i.ToString());
-                xmlWriter.WriteElementString("SCORE", s.ToString());
+                xmlWriter.WriteElementString("SCORE", score.ToString());
                 xmlWriter.WriteEndElement();
                 i++;
             }
@@ -205,7 +204,7 @@ namespace Lifted
                     {
                         if (!xmlReader.IsEmptyElement)
                         {
-                            string element = xmlReader.Name.ToString();
+                            string element = xmlReader.Name;
 
                             if (element.Equals("MAXLEVEL"))
                             {
@@ -229,9 +228,7 @@ namespace Lifted
 
                                     xmlReader.Read();
 
-                                    double sc = Convert.ToDouble(xmlReader.ReadString());
-
-                                    scores[levelIndex] = (float)sc;
+                                    scores[levelIndex] = (float)Convert.ToDouble(xmlReader.ReadString());
                                 }
 
                             }
@@ -573,8 +570,7 @@ namespace Lifted
                                     scores[currentLevel.GetLevelNum() - 1] = currentLevel.GetScore();
                                     foreach (float score in scores)
                                     {
-                                        float s = (float)score;
-                                        totalScore += s;
+                                        totalScore += score;
                                     }
                                 }
                                 // Saves after every win, tutorials included, so MAXLEVEL stays

@@ -278,7 +278,7 @@ namespace Lifted
             if (this.type == Enumerations.ObjectType.UFO)
             {
                 sField = new CircleDef();
-                ((CircleDef)sField).Radius = (float)(this.image.Height * this.scale) / 2.0f;
+                ((CircleDef)sField).Radius = this.image.Height * this.scale / 2.0f;
                 sField.IsSensor = true;
             }
             else

@@ -169,7 +169,7 @@ namespace Lifted
             // its controller.
             if(type.Equals("HUMAN"))
             {
-                man = new Man(this, new Vec2(position.X, position.Y), world, 0.0f);
+                man = new Man(this, position, world, 0.0f);
                 objectList.Add(man);
                 // The man goes into both lists so the sleep meter follows the same instance that
                 // Update steps and redraws.
@@ -241,7 +241,7 @@ namespace Lifted
             {
                 // Score falls as time and sleep rise: timeDisplay 10 and total_sleep 5 give 10000
                 // / (8 + 6), about 714. With both at zero the division gives infinity.
-                score = ((1.0f / ((float)timeDisplay * 0.8f + (float)total_sleep * 1.2f)) * 10000.0f);
+                score = ((1.0f / ((float)timeDisplay * 0.8f + total_sleep * 1.2f)) * 10000.0f);
             }
 
             //We have to update the physics simulation first.

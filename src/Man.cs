@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
 using Box2DX.Dynamics;
 using Box2DX.Collision;
-using Box2DX.Common;
 
 namespace Lifted
 {
@@ -157,7 +156,7 @@ namespace Lifted
 
 
             // now, let's create the head position.
-            bodyDef.Position = position + new Vec2(10 * 1,  -42 * 1) * scale;
+            bodyDef.Position = position + new Vec2(10, -42) * scale;
 
             head = world.CreateBody(bodyDef);
 
@@ -173,7 +172,7 @@ namespace Lifted
             head.SetMassFromShapes();
 
             // now create the arms, the legs.
-            bodyDef.Position = position + new Vec2(22 * 1, -7 * 1) * scale;
+            bodyDef.Position = position + new Vec2(22, -7) * scale;
 
             frontArm = world.CreateBody(bodyDef);
 
@@ -184,7 +183,7 @@ namespace Lifted
             frontArm.CreateShape(polyDef);
             frontArm.SetMassFromShapes();
 
-            bodyDef.Position = position + new Vec2(0, 37 * 1) * scale;
+            bodyDef.Position = position + new Vec2(0, 37) * scale;
 
             frontLeg = world.CreateBody(bodyDef);
 
@@ -196,7 +195,7 @@ namespace Lifted
             frontLeg.CreateShape(polyDef);
             frontLeg.SetMassFromShapes();
 
-            bodyDef.Position = position + new Vec2(20 * 1, -8 * 1) * scale;
+            bodyDef.Position = position + new Vec2(20, -8) * scale;
 
             backArm = world.CreateBody(bodyDef);
             polyDef.SetAsBox((human_arm.Width / 2) * scale, (human_arm.Height / 2) * scale);
@@ -204,7 +203,7 @@ namespace Lifted
             backArm.CreateShape(polyDef);
             backArm.SetMassFromShapes();
 
-            bodyDef.Position = position + new Vec2(-2 * 1, 36 * 1) * scale;
+            bodyDef.Position = position + new Vec2(-2, 36) * scale;
 
             backLeg = world.CreateBody(bodyDef);
             polyDef.SetAsBox((human_leg.Width / 2) * scale, (human_leg.Height / 2) * scale);
@@ -218,7 +217,7 @@ namespace Lifted
 
             // The neck anchor sits at -21, between the torso centre and the head at -42, both
             // scaled the same way.
-            Vec2 jointAnchor = position + new Vec2(0, -21 * 1) * scale;
+            Vec2 jointAnchor = position + new Vec2(0, -21) * scale;
 
             rjDef.Initialize(head, body, jointAnchor);
             rjDef.CollideConnected = false;
@@ -231,7 +230,7 @@ namespace Lifted
             joints[0] = world.CreateJoint(rjDef);
 
 
-            jointAnchor = position + new Vec2(1 * 1, -7 * 1) * scale;
+            jointAnchor = position + new Vec2(1, -7) * scale;
 
             rjDef.Initialize(frontArm, body, jointAnchor);
             rjDef.CollideConnected = false;
@@ -242,7 +241,7 @@ namespace Lifted
 
             joints[1] = world.CreateJoint(rjDef);
 
-            jointAnchor = position + new Vec2(0 * 1, 6 * 1) * scale;
+            jointAnchor = position + new Vec2(0, 6) * scale;
 
             // EnableLimit is still true from the arm joint because rjDef is reused, so the 0 to 90
             // degree leg range takes effect.
@@ -257,7 +256,7 @@ namespace Lifted
 
             joints[2] = world.CreateJoint(rjDef);
 
-            jointAnchor = position + new Vec2(-1 * 1, -8 * 1) * scale;
+            jointAnchor = position + new Vec2(-1, -8) * scale;
 
             rjDef.Initialize(backArm, body, jointAnchor);
             rjDef.CollideConnected = false;
@@ -267,7 +266,7 @@ namespace Lifted
 
             joints[3] = world.CreateJoint(rjDef);
 
-            jointAnchor = position + new Vec2(-2 * 1, 5 * 1) * scale;
+            jointAnchor = position + new Vec2(-2, 5) * scale;
 
             rjDef.Initialize(backLeg, body, jointAnchor);
             rjDef.CollideConnected = false;

@@ -49,7 +49,7 @@ namespace Lifted
             if (inactiveParticles.Count != 0)
             {
                 Particle p = inactiveParticles.Dequeue();
-                p.Position = new Vec2(pos.X, pos.Y);
+                p.Position = pos;
                 // Each particle keeps the MaxLife it was given when built, so a reused one lives
                 // as long as before.
                 p.Life = p.MaxLife;
