@@ -211,10 +211,10 @@ namespace Lifted
 
                     // The particle count per segment shrinks as segments multiply, keeping the
                     // total near 0.3 times the beam length.
-                    float particleSpacing = Constants.PARTICLE_DENSITY * mag / numberOfBeamSegments;
-                    for (float i = 0; i <= particleSpacing; i++)
+                    float particleCount = Constants.PARTICLE_DENSITY * mag / numberOfBeamSegments;
+                    for (float i = 0; i <= particleCount; i++)
                     {
-                        Vec2 pos = i / particleSpacing * beamLength + beamSegment.Origin;
+                        Vec2 pos = i / particleCount * beamLength + beamSegment.Origin;
                         // Random.Next(30) gives 0 to 29, so each offset falls in -7.5 to 21.5.
                         float randX = random.Next(30) - 7.5f;
                         float randY = random.Next(30) - 7.5f;

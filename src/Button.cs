@@ -48,12 +48,12 @@ namespace Lifted
         {
             BodyDef bodyDef = new BodyDef();
 
-            Vec2 tempFloat = new Vec2(x, y);
+            Vec2 position = new Vec2(x, y);
             PolygonDef boxShapeDef = new PolygonDef();
 
 
             //the left part of the button
-            bodyDef.Position = tempFloat + new Vec2(-(GameObject.button_top.Width + GameObject.button_bottom.Width) / 4,
+            bodyDef.Position = position + new Vec2(-(GameObject.button_top.Width + GameObject.button_bottom.Width) / 4,
                 (GameObject.button_top.Height / 2 + GameObject.button_bottom.Height / 2 - 1)) * scale;
             bodyDef.Angle = angle;
             left = world.CreateBody(bodyDef);
@@ -63,7 +63,7 @@ namespace Lifted
             left.CreateShape(boxShapeDef);
 
             //the right part of the button
-            bodyDef.Position = tempFloat + new Vec2((GameObject.button_top.Width + GameObject.button_bottom.Width) / 4,
+            bodyDef.Position = position + new Vec2((GameObject.button_top.Width + GameObject.button_bottom.Width) / 4,
                  (GameObject.button_top.Height / 2 + GameObject.button_bottom.Height / 2 - 1)) * scale;
             bodyDef.Angle = angle;
             right = world.CreateBody(bodyDef);

@@ -273,27 +273,27 @@ namespace Lifted
                 _bodyDef.LinearDamping = Constants.OBJECT_DAMPING; //THESE DAMPEN THE EFFECT OF OUR WORLD ON OUR GAMEOBJECTS, IN THE FUTURE THIS IS PROBABLY GOING TO BE GLOBAL
             }
             body = world.CreateBody(_bodyDef);
-            ShapeDef sField;
+            ShapeDef shapeDef;
 
             if (this.type == Enumerations.ObjectType.UFO)
             {
-                sField = new CircleDef();
-                ((CircleDef)sField).Radius = this.image.Height * this.scale / 2.0f;
-                sField.IsSensor = true;
+                shapeDef = new CircleDef();
+                ((CircleDef)shapeDef).Radius = this.image.Height * this.scale / 2.0f;
+                shapeDef.IsSensor = true;
             }
             else
             {
                 // Box half sizes use integer division before scaling, so an odd width loses half a
                 // pixel.
-                sField = new PolygonDef();
-                ((PolygonDef)sField).SetAsBox(this.image.Width / 2 * this.scale, this.image.Height / 2 * this.scale);
+                shapeDef = new PolygonDef();
+                ((PolygonDef)shapeDef).SetAsBox(this.image.Width / 2 * this.scale, this.image.Height / 2 * this.scale);
             }
 
-            sField.Density = 2.0f;
-            sField.Friction = 0.4f;
-            sField.Restitution = 0.2f;
+            shapeDef.Density = 2.0f;
+            shapeDef.Friction = 0.4f;
+            shapeDef.Restitution = 0.2f;
 
-            body.CreateShape(sField);
+            body.CreateShape(shapeDef);
             if (this.type == Enumerations.ObjectType.UFO 
                 || this.type == Enumerations.ObjectType.CRATE 
                 || this.type == Enumerations.ObjectType.TEDDY 

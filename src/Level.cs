@@ -353,9 +353,9 @@ namespace Lifted
             int min = (int)timeDisplay / 60;
             int sec = (int)(timeDisplay - (min * 60));
             int hun = (int)((timeDisplay - sec - (min * 60)) * 100);
-            string g = "   Time\n" + String.Format("{0:00}", min) + ":" + String.Format("{0:00}", sec) + ":" +
+            string timeString = "   Time\n" + String.Format("{0:00}", min) + ":" + String.Format("{0:00}", sec) + ":" +
                        String.Format("{0:00}", hun);
-            spriteBatch.DrawString(font, g, new Vector2(900, 45), Color.LightSteelBlue, 0.0f, font.MeasureString(g) / 2, 0.5f, SpriteEffects.None, 0.01f);
+            spriteBatch.DrawString(font, timeString, new Vector2(900, 45), Color.LightSteelBlue, 0.0f, font.MeasureString(timeString) / 2, 0.5f, SpriteEffects.None, 0.01f);
 
             // The beam needs the ship's current height to draw.
             beam.Draw(spriteBatch, ship.GetPrimaryBody().GetPosition().Y);
